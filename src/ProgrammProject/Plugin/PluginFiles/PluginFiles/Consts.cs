@@ -1,0 +1,15 @@
+using SailPlayPlugin;
+namespace Plugin
+{
+    public static class Consts
+    {
+        public const int PluginLicenseModuleId = 21016318;
+        public const string SentryDsn = "https://SENTRY_PUBLIC_KEY@sentry.example/1";
+        public const string ElkUrl = "https://logs.example";
+        public const string ReleaseVersion = "2.0.0.656220334";
+        public const string ReleaseType = "dev";
+        public const string ProjectName = "iiko-sailplay";
+        public const string SourceName = "plugin";
+        public const string PluginName = "SailPlayPlugin";
+    }
+}
