@@ -1,0 +1,11 @@
+using Serilog;
+
+namespace SailPlayPlugin
+{
+    public static class PluginContext
+    {
+        public static ILogger Log { get; private set; }
+
+        public static void Initialize() => Log = Serilog.Log.Logger;
+    }
+}
